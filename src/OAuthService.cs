@@ -193,15 +193,13 @@ namespace com.zenravan.oauth2
                  domainId);
          }
 
-         /// <summary>
-         /// username is not sent; only phone and password are posted.
-         /// </summary>
          public Task<User> RegisterUser(string accessToken, string username, string phone, string password)
          {
              if (string.IsNullOrEmpty(phone)) throw new ArgumentNullException("phone");
              if (string.IsNullOrEmpty(password)) throw new ArgumentNullException("password");
          
              return PostAsync<User>(current_user_url, GetAccessToken(accessToken)
+                 .Append("username", username)
                  .Append("phone", phone)
                  .Append("password", password));
          }
@@ -255,7 +253,7 @@ namespace com.zenravan.oauth2
          {
              // Opens the server's password page in the local default handler; nothing is awaited
              // or checked.
-             Process.Start(_config.baseUri + "/password/phone");
+             Process.Start(new ProcessStartInfo(_config.baseUri + "/password/phone") { UseShellExecute = true });
          }
 
          public Task<DomainCreation> CreateDomain(string accessToken, string name, string description)
