@@ -4,6 +4,7 @@
 using System.Security.Cryptography;
 using com.zenravan.oauth2.Exceptions;
 using com.zenravan.oauth2.Model;
+using Microsoft.Extensions.Primitives;
 
 WebApplication app = WebApplication.CreateBuilder(args).Build();
 IConfiguration settings = app.Configuration;
@@ -145,12 +146,12 @@ app.MapGet("/api/user", (HttpRequest r) => Ok(Me(r)));
 app.MapPut("/api/user", (HttpRequest r) =>
 {
     User user = Me(r);
-    foreach ((string key, string value) in r.Form.Where(field => field.Key != "access_token").Select(field => (field.Key, field.Value.ToString())))
+    foreach ((string key, StringValues value) in r.Form)
     {
         if (key == "username") user.username = value;
         else if (key == "email") user.email = value;
         else if (key == "phone") user.phone = value;
-        else (user.details ??= new())[key] = new UserDetail { title = key, value = value };
+        else if (key != "access_token") (user.details ??= new())[key] = new UserDetail { title = key, value = value };
     }
     return Ok(user);
 });
