@@ -55,7 +55,7 @@ int? Caller(HttpRequest request) =>
 User Me(HttpRequest request) => users[Caller(request) ?? throw new OAuthException(401, "the token has no user")];
 
 User Admin(HttpRequest request) =>
-    admins.Contains(Me(request).user_id) ? Me(request) : throw new OAuthException(403, "not an admin");
+    Me(request) is User me && admins.Contains(me.user_id) ? me : throw new OAuthException(403, "not an admin");
 
 User Find(string id) =>
     int.TryParse(id, out int key) && users.TryGetValue(key, out User user) ? user : throw new OAuthException(404, "user not found");
@@ -80,9 +80,10 @@ HashSet<string> RolesIn(Domain domain, int userId) =>
 
 (Domain domain, string userId, List<RolePermissions> held) Holdings(HttpRequest request)
 {
+    int me = Me(request).user_id;
     Domain domain = DomainOf(request);
-    HashSet<string> names = RolesIn(domain, Me(request).user_id);
-    return (domain, Me(request).user_id.ToString(), roles.Where(role => names.Contains(role.name)).ToList());
+    HashSet<string> names = RolesIn(domain, me);
+    return (domain, me.ToString(), roles.Where(role => names.Contains(role.name)).ToList());
 }
 
 int SignIn(HttpRequest request)
