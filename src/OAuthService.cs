@@ -243,7 +243,7 @@ namespace com.zenravan.oauth2
 
          public Task<SetRoleResult> DeleteUserRole(string accessToken, string userId, string roleName, string domainId)
          {
-             return DeleteAsync<SetRoleResult>(current_user_url, GetAccessToken(accessToken)
+             return DeleteAsync<SetRoleResult>("/api/user/role", GetAccessToken(accessToken)
                  .Append("user_id", userId)
                  .Append("role_name", roleName)
                  .Append("domain_id", domainId));

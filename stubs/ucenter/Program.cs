@@ -166,14 +166,22 @@ app.MapPost("/api/user", (HttpRequest r) =>
     return Ok(AddUser(username, phone, Required(r, "password")));
 });
 
-// With role_name it takes that role; without it, it takes the user out of the domain.
+// Takes the user out of the domain; DELETE /api/user/role takes one role.
 app.MapDelete("/api/user", (HttpRequest r) =>
 {
     Caller(r);
     User user = Find(Param(r, "user_id"));
     Domain domain = FindDomain(Param(r, "domain_id"));
-    if (string.IsNullOrEmpty(Param(r, "role_name"))) members[domain.domain_id].Remove(user.user_id);
-    else RolesIn(domain, user.user_id).Remove(Param(r, "role_name"));
+    members[domain.domain_id].Remove(user.user_id);
+    return Ok(new SetRoleResult { domain_id = domain.domain_id, user_id = user.user_id });
+});
+
+app.MapDelete("/api/user/role", (HttpRequest r) =>
+{
+    Caller(r);
+    User user = Find(Param(r, "user_id"));
+    Domain domain = FindDomain(Param(r, "domain_id"));
+    RolesIn(domain, user.user_id).Remove(Param(r, "role_name"));
     return Ok(new SetRoleResult { domain_id = domain.domain_id, user_id = user.user_id });
 });
 

@@ -36,6 +36,7 @@ namespace Security.Tests
 
             await service.DeleteUserRole(admin, id, "member", "1");
             Assert.Empty((await service.GetDomainUserRole(token, "1")).roles);
+            Assert.Contains((await service.GetDomainUsers(admin, "1")).users, user => user.user_id.ToString() == id);
             await service.DeleteUser(admin, id, "1");
             Assert.DoesNotContain((await service.GetDomainUsers(admin, "1")).users, user => user.user_id.ToString() == id);
         }
