@@ -166,24 +166,19 @@ app.MapPost("/api/user", (HttpRequest r) =>
     return Ok(AddUser(username, phone, Required(r, "password")));
 });
 
-// Takes the user out of the domain; DELETE /api/user/role takes one role.
-app.MapDelete("/api/user", (HttpRequest r) =>
+// DELETE /api/user takes the user out of the domain; DELETE /api/user/role takes one role.
+IResult Removed(HttpRequest r, Action<Domain, int> remove)
 {
     Caller(r);
     User user = Find(Param(r, "user_id"));
     Domain domain = FindDomain(Param(r, "domain_id"));
-    members[domain.domain_id].Remove(user.user_id);
+    remove(domain, user.user_id);
     return Ok(new SetRoleResult { domain_id = domain.domain_id, user_id = user.user_id });
-});
+}
 
-app.MapDelete("/api/user/role", (HttpRequest r) =>
-{
-    Caller(r);
-    User user = Find(Param(r, "user_id"));
-    Domain domain = FindDomain(Param(r, "domain_id"));
-    RolesIn(domain, user.user_id).Remove(Param(r, "role_name"));
-    return Ok(new SetRoleResult { domain_id = domain.domain_id, user_id = user.user_id });
-});
+app.MapDelete("/api/user", (HttpRequest r) => Removed(r, (domain, user) => members[domain.domain_id].Remove(user)));
+
+app.MapDelete("/api/user/role", (HttpRequest r) => Removed(r, (domain, user) => RolesIn(domain, user).Remove(Param(r, "role_name"))));
 
 app.MapGet("/api/users/{id}", (string id, HttpRequest r) =>
 {
