@@ -21,7 +21,7 @@ namespace com.zenravan.oauth2
        /// <summary>
        /// The implementation sends this value as the refresh_token field.
        /// </summary>
-       Task<AccessToken> RefreshToken(string accessToken);
+       Task<AccessToken> RefreshToken(string refreshToken);
      
        Task<User> GetUser(string accessToken);
        
